@@ -377,27 +377,27 @@ namespace WindowsFormsApplication1
 
 
         /// <summary>
-        /// Values up to 38 either way pass through unchanged. Beyond that the excess is doubled and
-        /// the result capped at 90. For example, 50 gives 62, and 63 gives 88.
+        /// Values up to 36 either way pass through unchanged. Beyond that the excess is doubled and
+        /// the result capped at 90. For example, 50 gives 64, and 63 gives 90.
         /// </summary>
         private int convert_plus_moins_63_to_plus_moins_90(int data)
         {
-            if (Math.Abs(data) <= 38)
+            if (Math.Abs(data) <= 36)
                 return data;
 
-            if (data > 38)
+            if (data > 36)
             {
-                data = data - 38;
+                data = data - 36;
                 data = data * 2;
-                data = data + 38;
+                data = data + 36;
                 if (data > 90)
                     data = 90;
             }
-            else if (data < -38)
+            else if (data < -36)
             {
-                data = data + 38;
+                data = data + 36;
                 data = data * 2;
-                data = data - 38;
+                data = data - 36;
                 if (data < -90)
                     data = -90;
             }
@@ -590,8 +590,8 @@ namespace WindowsFormsApplication1
 
             // Chargement de la liste des waypoints par défaut
             WPBindingSource.Clear();
-            // The list starts with 100 waypoints, numbered 0 to 99.
-            for (Int16 nb_wp = 0; nb_wp < 100; nb_wp++)
+            // The list starts with 100 waypoints, numbered 1 to 100.
+            for (Int16 nb_wp = 1; nb_wp <= 100; nb_wp++)
             {
                 Lorvatra.Types.Waypoint insert_waypoint = new Lorvatra.Types.Waypoint();
                 insert_waypoint.Wp_number = (Int16)nb_wp;
