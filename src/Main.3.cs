@@ -217,7 +217,7 @@ namespace WindowsFormsApplication1
             }
             
 
-            textBoxGPS.Lines = GPS_points;
+            textBoxGPS.Text = string.Join("\r\n", GPS_points);
             progressBarGPS.Value = 0;
             progressBarGPS.Visible = false;
         }

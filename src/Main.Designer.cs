@@ -124,6 +124,8 @@ namespace WindowsFormsApplication1
             // 
             this.WPBindingSource.DataSource = typeof(Lorvatra.Types.Waypoint);
             this.WPBindingSource.DataError += new System.Windows.Forms.BindingManagerDataErrorEventHandler(this.WPBindingSource_DataError);
+            this.WPBindingSource.AddingNew += new System.ComponentModel.AddingNewEventHandler(this.WPBindingSource_AddingNew);
+            this.WPBindingSource.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.WPBindingSource_ListChanged);
             // 
             // menuStrip1
             // 

@@ -196,6 +196,24 @@ namespace WindowsFormsApplication1
             Switch_to_Language("English");
         }
 
+        // As on .NET, the row that the navigator adds becomes the current one, which
+        // bindingNavigatorAddNewItem_Click numbers; Mono's BindingSource.AddNew leaves it behind.
+        private bool WP_adding_new;
+
+        private void WPBindingSource_AddingNew(object sender, System.ComponentModel.AddingNewEventArgs e)
+        {
+            WP_adding_new = true;
+        }
+
+        private void WPBindingSource_ListChanged(object sender, System.ComponentModel.ListChangedEventArgs e)
+        {
+            if (WP_adding_new && e.ListChangedType == System.ComponentModel.ListChangedType.ItemAdded)
+            {
+                WP_adding_new = false;
+                WPBindingSource.Position = e.NewIndex;
+            }
+        }
+
         private void WP_savetofile_button_Click(object sender, EventArgs e)
         {
             using (SaveFileDialog dialog = new SaveFileDialog())
