@@ -68,7 +68,7 @@ namespace WindowsFormsApplication1
                         // This total must match the one checked in the 0xE6 branch. Only then does
                         // the stored header route the second part into that branch, without
                         // reading a new header byte.
-                        if ((previous_num_data_COMport + NSCOMport.BytesToRead + 2) == previous_num_data_message) // Segmentation break did not happen
+                        if ((previous_num_data_COMport + NSCOMport.BytesToRead + 1) == previous_num_data_message) // Segmentation break did not happen
                         {
                             header = previous_header_received;
                         }
@@ -200,9 +200,9 @@ namespace WindowsFormsApplication1
                             int num_byte_received = 0;
                             if (previous_num_data_COMport != 0)
                             {
-                                // When continuing, writing resumes one slot past the first part's
+                                // When continuing, writing resumes right after the first part's
                                 // count, so the two parts join end to end in RX_buffer.
-                                num_byte_received = 1;
+                                num_byte_received = 0;
                             }
                             int lim2 = (int)(res1 + previous_num_data_COMport + num_byte_received);
                             // Caps the write index at 4999 so a long burst cannot run past a
@@ -241,10 +241,10 @@ namespace WindowsFormsApplication1
                             }
                             else
                             {
-                                // For a continuation, the first part, this part and two more bytes
+                                // For a continuation, the first part, this part and the header byte
                                 // must add up to the declared length. Any other total
                                 // resynchronises by dropping everything buffered.
-                                if (previous_num_data_message != (previous_num_data_COMport + res1 + 2))
+                                if (previous_num_data_message != (previous_num_data_COMport + res1 + 1))
                                 {
                                     previous_num_data_COMport = 0;
                                     previous_num_data_message = 0;

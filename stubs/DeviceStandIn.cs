@@ -27,7 +27,7 @@ namespace StandIn
         private const byte END_STREAM = 0xE0;
 
         // The device stops answering while Silent is set; the next Bad_crc_replies memory reads
-        // are answered with a wrong CRC.
+        // arrive with their data garbled, as noise on the air would leave them.
         public volatile bool Silent;
         public volatile int Bad_crc_replies;
         public readonly byte[] Registers = new byte[0x2F];
@@ -77,6 +77,8 @@ namespace StandIn
             try
             {
                 socat.Kill();
+                slave_kept_open.Dispose();
+                File.Delete(Port_name);
             }
             catch (InvalidOperationException)
             {
@@ -302,13 +304,16 @@ namespace StandIn
             {
                 crc = Crc16(data[i], crc);
             }
+            data[count + 1] = (byte)(crc >> 8);
+            data[count + 2] = (byte)crc;
             if (Bad_crc_replies > 0)
             {
                 Bad_crc_replies--;
-                crc ^= 0x5555;
+                for (int i = 1; i <= count; i++)
+                {
+                    data[i] ^= 0xFF;
+                }
             }
-            data[count + 1] = (byte)(crc >> 8);
-            data[count + 2] = (byte)crc;
             Reply(0xCD, data);
         }
 

@@ -75,16 +75,17 @@ namespace Tests
             stand_in = null;
         }
 
-        public App(bool connected = false, string language = "English", bool silent = false)
+        public App(bool connected = false, string language = "English", bool silent = false, sbyte offset = 0)
         {
             Settings.Default.Reset();
             Settings.Default.language = language;
+            Settings.Default.RF_Dongle_frequency_offset = offset;
             Settings.Default.Save();
             StandIn.Silent = silent;
             Main = new WindowsFormsApplication1.Main();
             Main.Show();
             if (connected)
-                Assert.True(Wait_for(() => (string)Get("NS_Device_ID") == DeviceStandIn.Device_ID && Get("NS_Device_Communication_State").ToString() == "CONNECTED", 10000), "device not connected");
+                Assert.True(Wait_for(() => Get<Label>("Device_upgrade_label4").Text == DeviceStandIn.Device_ID && Get("NS_Device_Communication_State").ToString() == "CONNECTED", 10000), "device not connected");
         }
 
         public void Dispose()
