@@ -52,6 +52,7 @@ namespace Tests
     public sealed class App : IDisposable
     {
         private static DeviceStandIn stand_in;
+        private static bool pumping;
         public static string Memory_file = Path.Combine(Path.GetTempPath(), "device-memory-tests.bin");
         public readonly WindowsFormsApplication1.Main Main;
 
@@ -62,7 +63,9 @@ namespace Tests
                 if (stand_in == null)
                 {
                     stand_in = new DeviceStandIn(Memory_file);
-                    DeviceStandIn.Start_event_pump();
+                    if (!pumping)
+                        DeviceStandIn.Start_event_pump();
+                    pumping = true;
                 }
                 return stand_in;
             }
