@@ -306,7 +306,7 @@ namespace WindowsFormsApplication1
             this.Controls.Add(this.menuStrip1);
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "Main";
-            this.Text = "Lorvatra Wireless Manager";
+            this.Text = "Wireless manager";
             this.Load += new System.EventHandler(this.Startup);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Close_application);
             ((System.ComponentModel.ISupportInitialize)(this.WPBindingSource)).EndInit();

@@ -105,7 +105,7 @@ namespace Tests
                 program.BeginErrorReadLine();
                 Func<string, bool> printed = text => { lock (output) return output.ToString().Contains(text); };
                 Assert.True(App.Wait_for(() => printed("device: ID"), 15000), output.ToString());
-                Assert.True(X11.Close_window("Lorvatra Wireless Manager"));
+                Assert.True(X11.Close_window("Wireless manager"));
                 Assert.True(program.WaitForExit(10000));
                 Assert.True(printed("dongle: end of stream"), output.ToString());
             }
