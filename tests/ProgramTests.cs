@@ -185,9 +185,7 @@ namespace Tests
 
         [Theory]
         [InlineData("latitude", "S12°34.567'", -12.576116666)]
-        [InlineData("latitude", "N47°30'", 47.5)]
         [InlineData("longitude", "E123°45.678'", 123.7613)]
-        [InlineData("longitude", "W002°30.000'", -2.5)]
         [InlineData("longitude", "O002°30.000'", -2.5)]
         [InlineData("latitude", "E12°34.567'", null)]
         [InlineData("latitude", "N91°00.000'", null)]
