@@ -96,6 +96,27 @@ namespace WindowsFormsApplication1
                 button13.Text = "Chargement fichier pour mise à jour du NS360.Pro";
                 Device_upgrade_label3.Text = "LORVATRA NS360.Pro";
 
+                // The change handler is detached while the list is refilled and reselected, so
+                // that clearing and restoring the index does not fire it. It is attached again at
+                // the end, which keeps exactly one subscription as long as one existed on entry.
+                altitudecomboBox.SelectedIndexChanged -= new EventHandler(AltitudecomboBox_SelectedIndexChanged);
+                temp = altitudecomboBox.SelectedIndex;
+                altitudecomboBox.Items.Clear();
+                // item_altitude_french and item_altitude_english must list the units in the same
+                // order, or the restored index will change the unit.
+                altitudecomboBox.Items.AddRange(item_altitude_french);
+                altitudecomboBox.SelectedIndex = temp;
+                altitudecomboBox.SelectedIndexChanged += new EventHandler(AltitudecomboBox_SelectedIndexChanged);
+
+                temp = distancecomboBox.SelectedIndex;
+                // Here the index is read before the handler is detached. This is harmless, because
+                // reading does not raise the event.
+                distancecomboBox.SelectedIndexChanged -= new EventHandler(DistancecomboBox_SelectedValueChanged);
+                distancecomboBox.Items.Clear();
+                distancecomboBox.Items.AddRange(item_distance_french);
+                distancecomboBox.SelectedIndex = temp;
+                distancecomboBox.SelectedIndexChanged += new EventHandler(DistancecomboBox_SelectedValueChanged);
+
                 // The stored unit may be held in either language, so both spellings map to the
                 // French label. An unknown value leaves the text set just above unchanged.
                 test = param_user.altitude;
@@ -319,27 +340,6 @@ namespace WindowsFormsApplication1
 
                 buttonsetuploadfromdevice.Text = "Extraire les paramètres du NS360.Pro";
                 buttonsetupsavetodevice.Text = "Sauver les paramètres dans le NS360.Pro";
-
-                // The change handler is detached while the list is refilled and reselected, so
-                // that clearing and restoring the index does not fire it. It is attached again at
-                // the end, which keeps exactly one subscription as long as one existed on entry.
-                altitudecomboBox.SelectedIndexChanged -= new EventHandler(AltitudecomboBox_SelectedIndexChanged);
-                temp = altitudecomboBox.SelectedIndex;
-                altitudecomboBox.Items.Clear();
-                // item_altitude_french and item_altitude_english must list the units in the same
-                // order, or the restored index will change the unit.
-                altitudecomboBox.Items.AddRange(item_altitude_french);
-                altitudecomboBox.SelectedIndex = temp;
-                altitudecomboBox.SelectedIndexChanged += new EventHandler(AltitudecomboBox_SelectedIndexChanged);
-
-                temp = distancecomboBox.SelectedIndex;
-                // Here the index is read before the handler is detached. This is harmless, because
-                // reading does not raise the event.
-                distancecomboBox.SelectedIndexChanged -= new EventHandler(DistancecomboBox_SelectedValueChanged);
-                distancecomboBox.Items.Clear();
-                distancecomboBox.Items.AddRange(item_distance_french);
-                distancecomboBox.SelectedIndex = temp;
-                distancecomboBox.SelectedIndexChanged += new EventHandler(DistancecomboBox_SelectedValueChanged);
 
                 temp = comboBoxMAGGPS_Head.SelectedIndex;
                 comboBoxMAGGPS_Head.Items.Clear();

@@ -78,10 +78,12 @@ namespace Tests
             stand_in = null;
         }
 
-        public App(bool connected = false, string language = "English", bool silent = false, sbyte offset = 0)
+        public App(bool connected = false, string language = "English", bool silent = false, sbyte offset = 0, string altitude = "Meters", string distance = "Meters")
         {
             Settings.Default.Reset();
             Settings.Default.language = language;
+            Settings.Default.altitude = altitude;
+            Settings.Default.distance = distance;
             Settings.Default.RF_Dongle_frequency_offset = offset;
             Settings.Default.Save();
             StandIn.Silent = silent;

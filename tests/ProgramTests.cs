@@ -35,14 +35,14 @@ namespace Tests
         {
             Ui.Run(() =>
             {
-                using (App app = new App(language: "Francais"))
+                using (App app = new App(language: "Francais", altitude: "Pieds", distance: "Miles Nautiques"))
                 {
                     TabControl tabs = app.Get<TabControl>("tabControl");
                     Assert.Equal(new[] { "Waypoints", "Données GPS", "Paramètres NS360.Pro", "Mise à jour du produit", "Enregistrement & A propos" },
                         tabs.TabPages.Cast<TabPage>().Select(page => page.Text));
                     Assert.Equal(Enumerable.Range(1, 100), Waypoints(app).Cast<Waypoint>().Select(wp => (int)wp.Wp_number));
-                    Assert.Equal(new[] { 3, 45, 179, 0, 0, 4, 3, 4, 4, 4, 4, 0, 2, 0, 0, -1, -1, 1, 1, 14 }, Indexes(app, setup_boxes));
-                    Assert.Equal("Mètres", app.Get<ComboBox>("altitudecomboBox").Text);
+                    Assert.Equal(new[] { 3, 45, 179, 0, 0, 4, 3, 4, 4, 4, 4, 0, 2, 0, 0, -1, -1, 2, 2, 14 }, Indexes(app, setup_boxes));
+                    Assert.Equal(new[] { "Pieds", "Miles Nautiques" }, new[] { app.Get<ComboBox>("altitudecomboBox").Text, app.Get<ComboBox>("distancecomboBox").Text });
                 }
             });
         }
@@ -85,7 +85,7 @@ namespace Tests
                     app.Call("SauverFichier", file);
 
                     Waypoints saved;
-                    using (StreamReader reader = new StreamReader(file))
+                    using (FileStream reader = File.OpenRead(file))
                         saved = (Waypoints)new XmlSerializer(typeof(Waypoints)).Deserialize(reader);
                     Assert.Equal(100, saved.Count);
                     Assert.Equal(new object[] { (short)1, "Buoy", "N47°12.345'", "W002°30.000'" },

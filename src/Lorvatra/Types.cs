@@ -31,12 +31,18 @@ namespace Lorvatra.Types
         {
             get
             {
-                using (StringWriter sw = new StringWriter())
+                using (StringWriter sw = new Utf8StringWriter())
                 {
                     new XmlSerializer(typeof(Waypoints)).Serialize(sw, this);
                     return sw.ToString();
                 }
             }
+        }
+
+        // Declares UTF-8 in the text, the encoding in which SauverFichier writes the file.
+        private class Utf8StringWriter : StringWriter
+        {
+            public override System.Text.Encoding Encoding { get { return System.Text.Encoding.UTF8; } }
         }
     }
 
