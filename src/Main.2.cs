@@ -128,6 +128,8 @@ namespace WindowsFormsApplication1
                         case 0x1B: //27
                             #region 0x1B
                             buff = NSCOMport_ReadExisting();
+                            // A failed read or a reply that has not fully arrived sets no version.
+                            if (buff == null || buff.Length < 3) break;
                             Dongle_Firmware_version = "Version ";
                             // A reply such as "012" becomes "Version 1.2", because a leading '0'
                             // is dropped. A reply such as "123" becomes "Version 12.3".
@@ -228,10 +230,11 @@ namespace WindowsFormsApplication1
                                 previous_num_data_message = num_data_message;
                                 // A frame is whole when the declared length equals the bytes read
                                 // here plus the 0xE6 header byte already taken. Otherwise the
-                                // count and length are kept, and the next DataReceived call
-                                // appends the rest.
+                                // count, length and header are kept, and the next DataReceived
+                                // call appends the rest.
                                 if (num_data_message != (res1 + 1)) // Segmentation break
                                 {
+                                    previous_header_received = header;
                                     return;
                                 }
                                 else

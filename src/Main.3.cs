@@ -250,7 +250,7 @@ namespace WindowsFormsApplication1
             y = (int_value / 100);
             output += y + ".";
             int_value -= (y * 100);
-            output += int_value + "''";
+            output += int_value.ToString("00") + "''";
 
             if (value < 0)
             {
@@ -298,7 +298,7 @@ namespace WindowsFormsApplication1
             y = (int_value / 100);
             output += y + ".";
             int_value -= (y * 100);
-            output += int_value + "''";
+            output += int_value.ToString("00") + "''";
 
             if (value < 0)
             {

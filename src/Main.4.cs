@@ -356,10 +356,10 @@ namespace WindowsFormsApplication1
                 helpToolStripMenuItem.Text = "Mode d'emploi";
 
                 labelTIMactivateSLD.Text = "SLD affiché sur démarrage chrono";
-                // Setting Text before reading SelectedIndex can change which item is selected,
-                // because the read comes after the text is assigned.
-                comboBoxlabelTIMactivateSLD.Text = "Désactivé";
+                // SelectedIndex is read before Text is set, since setting Text can change which
+                // item is selected.
                 temp = comboBoxlabelTIMactivateSLD.SelectedIndex;
+                comboBoxlabelTIMactivateSLD.Text = "Désactivé";
                 toolTip1.SetToolTip(this.labelTIMactivateSLD, "Permet d'activer ou de désactiver l'affichage de la distance à la ligne lorsque le chrono est enclenché");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
                 object[] objectTIMactivateSLD = { "Désactivé", "Activé" };
@@ -660,8 +660,8 @@ namespace WindowsFormsApplication1
                 helpToolStripMenuItem.Text = "Online manual";
 
                 labelTIMactivateSLD.Text = "SLD displayed on Timer activation";
-                comboBoxlabelTIMactivateSLD.Text = "Disabled";
                 temp = comboBoxlabelTIMactivateSLD.SelectedIndex;
+                comboBoxlabelTIMactivateSLD.Text = "Disabled";
                 toolTip1.SetToolTip(this.labelTIMactivateSLD, "Allow to enable or disable the automatic display of the start line distance function when the timer is started");
                 comboBoxlabelTIMactivateSLD.Items.Clear();
                 object[] objectTIMactivateSLD = { "Disabled", "Enabled" };

@@ -42,9 +42,9 @@ namespace WindowsFormsApplication1
                 progressBarWP.Value = 0;
                 progressBarWP.Visible = true;
 
-                // Exactly 100 entries are read from the binding source, so it must hold at least
-                // 100 waypoints.
-                for (int i = 0; i < 100; i++)
+                // Up to 100 entries are read from the binding source; the entries past its end
+                // are sent as zeros.
+                for (int i = 0; i < 100 && i < Bindingsourcecount; i++)
                 {
                     // The converted degrees are multiplied by 10 here and by 1,000,000 below,
                     // giving units of 1e-7 degree. For example, 45.5 degrees becomes 455,000,000,
@@ -397,14 +397,15 @@ namespace WindowsFormsApplication1
                     }
 
                     // This sends all 1200 bytes in one request and repeats until acknowledged,
-                    // waiting 5 s each time. Rx_Retry is not consulted here.
+                    // waiting 5 s each time, within the Rx_Retry budget.
+                    Rx_Retry = 3;
                     do
                     {
                         NSCOMport_DiscardInBuffer();
                         NSCOMport_DiscardOutBuffer();
                         Send_Write_Memory_Adress(EEPROM_WRITE_WP_START_ADDR, WPData, 1200);
                     }
-                      while (Wait_For_COM_PORT_RX_WRITE_MEMORY_ADRESS_FROM(5000) == false);
+                      while ((Check_Retry_Counter() == false) && (Wait_For_COM_PORT_RX_WRITE_MEMORY_ADRESS_FROM(5000) == false));
                     NSCOMport_DiscardInBuffer();
                     NSCOMport_DiscardOutBuffer();
 

@@ -58,6 +58,13 @@ namespace Tests
                     Assert.Equal(Entry(475000000, -25000000, "Buoy"), area.Take(12));
                     Assert.Equal(Entry(-125761166, 1237613000, "End"), area.Skip(1188));
                     Assert.All(area.Skip(12).Take(1176), value => Assert.Equal(0, value));
+
+                    waypoints.RemoveAt(0);
+                    app.Click("WP_save_to_device_button");
+                    area = App.StandIn.Read_memory(Waypoint_area, 1200);
+                    Assert.Equal(Entry(-125761166, 1237613000, "End"), area.Skip(1176).Take(12));
+                    Assert.All(area.Skip(1188), value => Assert.Equal(0, value));
+                    Assert.False(app.Get<ProgressBar>("progressBarWP").Visible);
                 }
             });
         }
@@ -89,6 +96,12 @@ namespace Tests
                     Fill_memory(Waypoint_area, 1200, 0xFF);
                     App.Answering(App.Reply(DialogResult.Yes), () => app.Click("Routes_erase_button"));
                     Assert_every_entry(Entry(0, 0, "New"));
+
+                    App.StandIn.Silent = true;
+                    string[] shown;
+                    using (new System.Threading.Timer(state => App.StandIn.Silent = false, null, 20000, System.Threading.Timeout.Infinite))
+                        shown = App.Answering(App.Reply(DialogResult.Yes), () => app.Click("Routes_erase_button"));
+                    Assert.Equal(new[] { "Are you sure?", "Communication error" }, shown);
                 }
             });
         }

@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_frame_that_arrives_in_two_parts_is_joined()
+        public void A_frame_that_arrives_in_two_parts_is_joined_and_a_cut_version_reply_is_left()
         {
             Ui.Run(() =>
             {
@@ -57,6 +57,11 @@ namespace Tests
                 {
                     App.StandIn.Silent = true;
                     App.Wait_for(() => false, 700);
+                    App.StandIn.Write(new byte[] { 0x1B, (byte)'1' });
+                    App.Wait_for(() => false, 200);
+                    Assert.Equal("Version 1.2", app.Get<string>("Dongle_Firmware_version"));
+                    App.StandIn.Write(new byte[] { 0x1B, (byte)'0', (byte)'3', (byte)'4' });
+                    Assert.True(App.Wait_for(() => app.Get<string>("Dongle_Firmware_version") == "Version 3.4", 2000));
                     byte[] frame = new byte[38];
                     frame[0] = 0xE6;
                     frame[1] = 38;

@@ -138,11 +138,15 @@ namespace Tests
                     Assert.Equal("Déconnecté", app.Get<Label>("Device_upgrade_label4").Text);
                     Assert.Equal(chosen, Indexes(app, setup_boxes));
                     Assert.Equal("Francais", Settings.Default.language);
+                    app.Click("francaisToolStripMenuItem");
+                    Assert.Equal(chosen, Indexes(app, setup_boxes));
 
                     app.Click("englishToolStripMenuItem");
                     Assert.Equal("GPS Data", app.Get<TabControl>("tabControl").TabPages[1].Text);
                     Assert.Equal("Disconnected", app.Get<Label>("Device_upgrade_label4").Text);
                     Assert.Equal("Feet", app.Get<ComboBox>("altitudecomboBox").Text);
+                    Assert.Equal(chosen, Indexes(app, setup_boxes));
+                    app.Click("englishToolStripMenuItem");
                     Assert.Equal(chosen, Indexes(app, setup_boxes));
                 }
             });
@@ -174,7 +178,7 @@ namespace Tests
                     app.Get<ComboBox>("altitudecomboBox").SelectedItem = "OFF";
                     Assert.DoesNotContain("Alt:", text.Text);
 
-                    Assert.StartsWith("10:00:00   --    Position  48°0'0.0''N  3°0'0.0''W", text.Lines[1]);
+                    Assert.StartsWith("10:00:00   --    Position  48°0'0.00''N  3°0'0.00''W", text.Lines[1]);
                     app.Get<ComboBox>("timezonecomboBox").SelectedItem = "+5h30";
                     Assert.Equal("+5h30", Settings.Default.timezone);
                     Assert.StartsWith("15:30:00", text.Lines[1]);
