@@ -458,7 +458,7 @@ namespace WindowsFormsApplication1
 
         private void Send_Tx_FIFO_NS360RC_GetSerialNumber_Rq()
         {
-            int num_data = CCxxx0_FREQ1;
+            int num_data = 14;
             int pkt_type = 0;
             byte[] buf = new byte[num_data];
             buf[0] = 0x26;
@@ -471,18 +471,18 @@ namespace WindowsFormsApplication1
             buf[7] = 6;
             buf[8] = 0x7F;
             buf[9] = 4;
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = NS360RC_GET_SERIAL_NUMBER_RQ;
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = NS360RC_GET_SERIAL_NUMBER_RQ;
             UInt16 crc_temp = 0xFFFF;
             // The CRC covers bytes 9 through the command byte, starting from 0xFFFF. Its high byte
             // then its low byte follow the command.
-            for (byte i = 9; i <= CCxxx0_FSCTRL1; i++)
+            for (byte i = 9; i <= 11; i++)
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
             // The CRC is stored high byte first, right after the command byte.
-            buf[CCxxx0_FSCTRL0] = (byte)(crc_temp >> 8);
-            buf[CCxxx0_FREQ2] = (byte)(crc_temp);
+            buf[12] = (byte)(crc_temp >> 8);
+            buf[13] = (byte)(crc_temp);
             COM_Port_Send(buf, num_data);
         }
         #endregion
@@ -514,7 +514,7 @@ namespace WindowsFormsApplication1
             int pkt_type;
             int i;
             byte[] buf = new byte[64 + 5];
-            num_data = BURST;//max 255  //should be 'real num data + 2'
+            num_data = 64;//max 255  //should be 'real num data + 2'
             pkt_type = 0x00;
             buf[0] = 0x26;					// Send a packet to the dongle
             buf[1] = (byte)((num_data) / 256);	// MSB - Num_byte
@@ -522,7 +522,7 @@ namespace WindowsFormsApplication1
             buf[3] = (byte)((pkt_type) / 256);	// MSB - pkt_type
             buf[4] = (byte)pkt_type;		// LSB - pkt_type
             buf[5] = 0x00;					// SPI reading or writing
-            for (i = 6; i < (5 + BURST); i++)
+            for (i = 6; i < (5 + 64); i++)
                 buf[i] = 0x0A; //Master address = Arduino
             COM_Port_Send(buf, num_data + 5);
         }
@@ -542,7 +542,7 @@ namespace WindowsFormsApplication1
 
         private void Send_Tx_FIFO_NS360RC_Pairing_Rq()
         {
-            int num_data = CCxxx0_FREQ1;
+            int num_data = 14;
             int pkt_type = 0;
             byte[] buf = new byte[num_data];
             buf[0] = 0x26;
@@ -555,21 +555,21 @@ namespace WindowsFormsApplication1
             buf[7] = 6;
             buf[8] = 0x7F;
             buf[9] = 4;
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = 0x23;
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = 0x23;
             UInt16 crc_temp = 0xFFFF;
-            for (byte i = 9; i <= CCxxx0_FSCTRL1; i++)
+            for (byte i = 9; i <= 11; i++)
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
-            buf[CCxxx0_FSCTRL0] = (byte)(crc_temp >> 8);
-            buf[CCxxx0_FREQ2] = (byte)(crc_temp);
+            buf[12] = (byte)(crc_temp >> 8);
+            buf[13] = (byte)(crc_temp);
             COM_Port_Send(buf, num_data);
         }
 
         private void Send_Tx_FIFO_NS360RC_GetID()
         {
-            int num_data = CCxxx0_FREQ1;
+            int num_data = 14;
             int pkt_type = 0;
             byte[] buf = new byte[num_data];
             buf[0] = 0x26;
@@ -582,15 +582,15 @@ namespace WindowsFormsApplication1
             buf[7] = 6;
             buf[8] = 0x7F;
             buf[9] = 4;
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = NS_GET_ID;
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = NS_GET_ID;
             UInt16 crc_temp = 0xFFFF;
-            for (byte i = 9; i <= CCxxx0_FSCTRL1; i++)
+            for (byte i = 9; i <= 11; i++)
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
-            buf[CCxxx0_FSCTRL0] = (byte)(crc_temp >> 8);
-            buf[CCxxx0_FREQ2] = (byte)(crc_temp);
+            buf[12] = (byte)(crc_temp >> 8);
+            buf[13] = (byte)(crc_temp);
             COM_Port_Send(buf, num_data);
         }
 
@@ -614,21 +614,21 @@ namespace WindowsFormsApplication1
             buf[7] = 10;
             buf[8] = 0x7F;
             buf[9] = 6;
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = NS360RC_PAGE_ERASE_RQ;
-            buf[CCxxx0_FSCTRL0] = (byte)(page_num_start >> 8);
-            buf[CCxxx0_FREQ2] = (byte)(page_num_start);
-            buf[CCxxx0_FREQ1] = (byte)(page_num_end >> 8);
-            buf[CCxxx0_FREQ0] = (byte)(page_num_end);
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = NS360RC_PAGE_ERASE_RQ;
+            buf[12] = (byte)(page_num_start >> 8);
+            buf[13] = (byte)(page_num_start);
+            buf[14] = (byte)(page_num_end >> 8);
+            buf[15] = (byte)(page_num_end);
             UInt16 crc_temp = 0xFFFF;
             // The erase request CRC also covers the start and end page numbers, each sent high
             // byte first.
-            for (byte i = 9; i <= CCxxx0_FREQ0; i++)
+            for (byte i = 9; i <= 15; i++)
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
             buf[16] = (byte)(crc_temp >> 8);
-            buf[CCxxx0_MDMCFG3] = (byte)(crc_temp);
+            buf[17] = (byte)(crc_temp);
             COM_Port_Send(buf, num_data);
         }
 
@@ -641,8 +641,8 @@ namespace WindowsFormsApplication1
             buf[3] = 0;
             buf[4] = 0;
             buf[5] = 0;
-            buf[6] = (byte)((num_data + CCxxx0_FSCTRL1) / 256); //Num data
-            buf[7] = (byte)((num_data + CCxxx0_FSCTRL1) % 256); //Num data
+            buf[6] = (byte)((num_data + 11) / 256); //Num data
+            buf[7] = (byte)((num_data + 11) % 256); //Num data
             buf[8] = 0x7F;
             // The length byte can only hold up to 256. Above that, a fixed value is sent instead
             // of the true length.
@@ -650,12 +650,12 @@ namespace WindowsFormsApplication1
                 buf[9] = CC2500_NS_DEVICE_ADDRESS;
             else
                 buf[9] = (byte)((num_data + 9) % 256);
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = WRITE_MEMORY_ADRESS_FROM;
-            buf[CCxxx0_FSCTRL0] = (byte)(adress >> 16);
-            buf[CCxxx0_FREQ2] = (byte)(adress >> 8);
-            buf[CCxxx0_FREQ1] = (byte)(adress);
-            buf[CCxxx0_FREQ0] = (byte)((num_data + 9) / 256);
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = WRITE_MEMORY_ADRESS_FROM;
+            buf[12] = (byte)(adress >> 16);
+            buf[13] = (byte)(adress >> 8);
+            buf[14] = (byte)(adress);
+            buf[15] = (byte)((num_data + 9) / 256);
             buf[16] = (byte)((num_data + 9) % 256);
             // Both buffers are cleared before sending, so a stale reply cannot be taken as this
             // write's acknowledgement.
@@ -670,24 +670,24 @@ namespace WindowsFormsApplication1
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
-            for (i = CCxxx0_MDMCFG3; i < CCxxx0_MDMCFG3 + num_data; i++)
+            for (i = 17; i < 17 + num_data; i++)
             {
-                buf[i] = temp[i - CCxxx0_MDMCFG3];
+                buf[i] = temp[i - 17];
             }
             for (i = 0; i < num_data; i++)
             {
                 crc_temp = culCalcCRC(temp[i], crc_temp);
             }
-            buf[CCxxx0_MDMCFG3 + num_data] = (byte)(crc_temp >> 8);
-            buf[CCxxx0_MDMCFG3 + num_data + 1] = (byte)(crc_temp);
+            buf[17 + num_data] = (byte)(crc_temp >> 8);
+            buf[17 + num_data + 1] = (byte)(crc_temp);
             // The total sent is the header, the payload and two CRC bytes.
-            COM_Port_Send(buf, CCxxx0_MDMCFG3 + num_data + 2);
+            COM_Port_Send(buf, 17 + num_data + 2);
         }
 
         private byte[] Send_Read_Memory_Adress(int adress, int number_data_to_read, int time)
         {
             byte[] buf_temp = new byte[number_data_to_read];
-            int data_length = CCxxx0_MDMCFG1;
+            int data_length = 19;
             int pkt_type = 0;
             NSCOMport_DiscardOutBuffer();
             byte[] buf = new byte[data_length];
@@ -701,19 +701,19 @@ namespace WindowsFormsApplication1
             buf[7] = 11;
             buf[8] = 0x7F;
             buf[9] = 9;
-            buf[CCxxx0_CHANNR] = CC2500_NS_DEVICE_ADDRESS;
-            buf[CCxxx0_FSCTRL1] = READ_MEMORY_ADRESS_FROM;
-            buf[CCxxx0_FSCTRL0] = (byte)(adress >> 16);
-            buf[CCxxx0_FREQ2] = (byte)(adress >> 8);
-            buf[CCxxx0_FREQ1] = (byte)(adress);
-            buf[CCxxx0_FREQ0] = (byte)(number_data_to_read / 256); //Number data toet back MSB
+            buf[10] = CC2500_NS_DEVICE_ADDRESS;
+            buf[11] = READ_MEMORY_ADRESS_FROM;
+            buf[12] = (byte)(adress >> 16);
+            buf[13] = (byte)(adress >> 8);
+            buf[14] = (byte)(adress);
+            buf[15] = (byte)(number_data_to_read / 256); //Number data toet back MSB
             buf[16] = (byte)(number_data_to_read % 256); //Num data back LSB
             UInt16 crc_temp = 0xFFFF;
             for (byte i = 9; i <= 16; i++)
             {
                 crc_temp = culCalcCRC(buf[i], crc_temp);
             }
-            buf[CCxxx0_MDMCFG3] = (byte)(crc_temp >> 8);
+            buf[17] = (byte)(crc_temp >> 8);
             buf[18] = (byte)(crc_temp);
             COM_Port_Received_READ_MEMORY_ADRESS_FROM = false;
             while (true)
@@ -729,7 +729,7 @@ namespace WindowsFormsApplication1
                         break;
                     NSCOMport_DiscardInBuffer();
                     NSCOMport_DiscardOutBuffer();
-                    COM_Port_Send(buf, CCxxx0_MDMCFG1);
+                    COM_Port_Send(buf, 19);
                     received = Wait_For_COM_PORT_RX_READ_MEMORY_ADRESS_FROM(time);
                 }
                 if (received == false)
@@ -1067,7 +1067,7 @@ namespace WindowsFormsApplication1
         #region firmware upgrade
         private void build_crc32_table()
         {
-            for (int i = 0; i < CCxxx0_WORCTRL; i++)
+            for (int i = 0; i < 32; i++)
             {
                 CRC32_table[i] = 1;
             }

@@ -159,18 +159,16 @@ namespace WindowsFormsApplication1
                 temp = comboBoxMagVar.SelectedIndex;
                 comboBoxMagVar.Items.Clear();
                 labelMAGVAR.Text = "Déclinaison magnétique";
-                // Builds a symmetric list from CCxxx0_TEST1 degrees West to the same number East,
-                // which gives 2*CCxxx0_TEST1+1 entries with "0 degré" at index CCxxx0_TEST1. For
-                // example, a value of 30 gives 61 entries, with zero at index 30. The singular
-                // forms for 1 are added by hand.
-                for (k = CCxxx0_TEST1; k > 1; k--)
+                // Builds a symmetric list from 45 degrees West to 45 degrees East, which gives 91
+                // entries with "0 degré" at index 45. The singular forms for 1 are added by hand.
+                for (k = 45; k > 1; k--)
                 {
                     comboBoxMagVar.Items.Add(k + " degrés Ouest");
                 }
                 comboBoxMagVar.Items.Add("1 degré Ouest");
                 comboBoxMagVar.Items.Add("0 degré");
                 comboBoxMagVar.Items.Add("1 degré Est");
-                for (k = 2; k <= CCxxx0_TEST1; k++)
+                for (k = 2; k <= 45; k++)
                 {
                     comboBoxMagVar.Items.Add(k + " degrés Est");
                 }
@@ -321,9 +319,9 @@ namespace WindowsFormsApplication1
                 temp = comboBoxLoggerGPS.SelectedIndex;
                 comboBoxLoggerGPS.Items.Clear();
                 labelLoggerGPS.Text = "Trace GPS : temps entre chaque point et déclenchement";
-                // One entry per second from 1 to CCxxx0_WOREVT1, so index i stands for i+1
+                // One entry per second from 1 to 30, so index i stands for i+1
                 // seconds.
-                for (k = 1; k <= CCxxx0_WOREVT1; k++)
+                for (k = 1; k <= 30; k++)
                 {
                     comboBoxLoggerGPS.Items.Add(k + " sec");
                 }
@@ -350,9 +348,8 @@ namespace WindowsFormsApplication1
                 toolTip1.SetToolTip(this.labelMAGGPS_Head, "Permet de choisir si l'affichage du cap se base sur le cap magnétique ou le cap GPS");
                 toolTip1.SetToolTip(this.comboBoxMAGGPS_Head, "Permet de choisir si l'affichage du cap se base sur le cap magnétique ou le cap GPS");
 
-                // The menu item is sized from the EEPROM_ADD_MAG_GPS_HEADING and CCxxx0_MCSM2
-                // fields, and both branches use the same size.
-                helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
+                // Both branches give the menu item the same size.
+                helpToolStripMenuItem.Size = new System.Drawing.Size(150, 22);
                 helpToolStripMenuItem.Text = "Mode d'emploi";
 
                 labelTIMactivateSLD.Text = "SLD affiché sur démarrage chrono";
@@ -470,14 +467,14 @@ namespace WindowsFormsApplication1
                 temp = comboBoxMagVar.SelectedIndex;
                 comboBoxMagVar.Items.Clear();
                 labelMAGVAR.Text = "Magnetic variation";
-                for (l = CCxxx0_TEST1; l > 1; l--)
+                for (l = 45; l > 1; l--)
                 {
                     comboBoxMagVar.Items.Add("West " + l + " degrees");
                 }
                 comboBoxMagVar.Items.Add("West 1 degree");
                 comboBoxMagVar.Items.Add("0 degree");
                 comboBoxMagVar.Items.Add("East 1 degree");
-                for (l = 2; l <= CCxxx0_TEST1; l++)
+                for (l = 2; l <= 45; l++)
                 {
                     comboBoxMagVar.Items.Add("East " + l + " degrees");
                 }
@@ -613,7 +610,7 @@ namespace WindowsFormsApplication1
                 temp = comboBoxLoggerGPS.SelectedIndex;
                 comboBoxLoggerGPS.Items.Clear();
                 labelLoggerGPS.Text = "GPS Logger : time in between each point";
-                for (l = 1; l <= CCxxx0_WOREVT1; l++)
+                for (l = 1; l <= 30; l++)
                 {
                     comboBoxLoggerGPS.Items.Add(l + " sec");
                 }
@@ -656,7 +653,7 @@ namespace WindowsFormsApplication1
                 toolTip1.SetToolTip(this.labelMAGGPS_Head, "Allow to choose if the heading is based on the magnetic sensor or the GPS");
                 toolTip1.SetToolTip(this.comboBoxMAGGPS_Head, "Allow to choose if the heading is based on the magnetic sensor or the GPS");
 
-                helpToolStripMenuItem.Size = new System.Drawing.Size(EEPROM_ADD_MAG_GPS_HEADING, CCxxx0_MCSM2);
+                helpToolStripMenuItem.Size = new System.Drawing.Size(150, 22);
                 helpToolStripMenuItem.Text = "Online manual";
 
                 labelTIMactivateSLD.Text = "SLD displayed on Timer activation";

@@ -12,25 +12,10 @@ namespace WindowsFormsApplication1
     {
         #region CC2500 registers, device memory and commands
 
-        private const byte CCxxx0_CHANNR = 0x0A;
-        private const byte CCxxx0_FSCTRL1 = 0x0B;
         private const byte CCxxx0_FSCTRL0 = 0x0C;
-        private const byte CCxxx0_FREQ2 = 0x0D;
-        private const byte CCxxx0_FREQ1 = 0x0E;
-        private const byte CCxxx0_FREQ0 = 0x0F;
-        private const byte CCxxx0_MDMCFG3 = 0x11;
-        private const byte CCxxx0_MDMCFG1 = 0x13;
-        private const byte CCxxx0_MCSM2 = 0x16;
-        private const byte CCxxx0_MCSM0 = 0x18;
-        private const byte CCxxx0_WOREVT1 = 0x1E;
-        private const byte CCxxx0_WORCTRL = 0x20;
-        private const byte CCxxx0_TEST1 = 0x2D;
-        private const byte BURST = 0x40;
         private const ushort CRC16_POLY = 0x8005;
 
         private const int EEPROM_ADD_Route_WP_Threshold = 132;
-        private const int EEPROM_ADD_WAYPOINT_TIME_DISP_SPEED = 135;
-        private const int EEPROM_ADD_MAG_GPS_HEADING = 150;
         // The write flag 0x80000 plus the start of the 1200-byte waypoint area.
         private const int EEPROM_WRITE_WP_START_ADDR = 0x80000 + 0x400;
 
@@ -41,7 +26,6 @@ namespace WindowsFormsApplication1
         private const byte NS360RC_PAGE_ERASE_RQ = 0xA5;
         private const byte GET_SOFT_DONGLE_BOOT_LOADER_VERSION = 0x9C;
         private const byte SEND_NOW_TO_CC2500 = 0xF2;
-        private const int NS360RC_CRC_CHECK_RQ = 100;
         private const byte FIRST_STREAM_KEY3 = 0x5A;
         private const byte FIRST_STREAM_KEY4 = 0xA5;
         private const byte END_STREAM = 0xE0;

@@ -569,7 +569,7 @@ namespace WindowsFormsApplication1
             // combo boxes get their default selections.
             Switch_to_Language(param_user.language);
             
-            comboBoxMagVar.SelectedIndex = CCxxx0_TEST1;
+            comboBoxMagVar.SelectedIndex = 45;
             comboBoxDevOffset.SelectedIndex = 179;
 
             comboBoxRoute.SelectedIndex = 3;
@@ -659,7 +659,7 @@ namespace WindowsFormsApplication1
             // that row is removed again.
             int i = WPBindingSource.Count;
             // Si le tableau contient plus que les 100 waypoints, on remove le dernier, sinon on configure le premier point se suivant.
-            if( i > NS360RC_CRC_CHECK_RQ)
+            if( i > 100)
             {
                 WPBindingSource.RemoveCurrent();
                 return;

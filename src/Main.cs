@@ -28,7 +28,7 @@ namespace WindowsFormsApplication1
                 int Bindingsourcecount = WPBindingSource.Count;
 
 
-                // Each waypoint occupies CCxxx0_FSCTRL0 bytes starting at CCxxx0_FSCTRL0 * i.
+                // Each waypoint occupies 12 bytes starting at 12 * i.
                 // Bytes 0-3 hold the latitude, 4-7 the longitude and 8 onward the name. The buffer
                 // is sized larger than the 1200 bytes that are sent.
                 byte[] WPData = new byte[1500];
@@ -70,23 +70,23 @@ namespace WindowsFormsApplication1
                     }
 
                     // The coordinate is written least significant byte first.
-                    WPData[CCxxx0_FSCTRL0*i + 0] =
+                    WPData[12*i + 0] =
                                         (byte)(int)(valueLatitudefloat * 1000000);
-                    WPData[1 + CCxxx0_FSCTRL0*i] =
+                    WPData[1 + 12*i] =
                                         (byte)((int)(valueLatitudefloat * 1000000) >> 8);
-                    WPData[2 + CCxxx0_FSCTRL0*i] =
+                    WPData[2 + 12*i] =
                                         (byte)((int)(valueLatitudefloat * 1000000) >> 16);
-                    WPData[3 + CCxxx0_FSCTRL0*i] =
-                                        (byte)((int)(valueLatitudefloat * 1000000) >> CCxxx0_MCSM0);
+                    WPData[3 + 12*i] =
+                                        (byte)((int)(valueLatitudefloat * 1000000) >> 24);
 
-                    WPData[4 + CCxxx0_FSCTRL0*i] =
+                    WPData[4 + 12*i] =
                                         (byte)(int)(valueLongitudefloat * 1000000);
-                    WPData[5 + CCxxx0_FSCTRL0*i] =
+                    WPData[5 + 12*i] =
                                         (byte)((int)(valueLongitudefloat * 1000000) >> 8);
-                    WPData[6 + CCxxx0_FSCTRL0*i] =
+                    WPData[6 + 12*i] =
                                         (byte)((int)(valueLongitudefloat * 1000000) >> 16);
-                    WPData[7 + CCxxx0_FSCTRL0*i] =
-                                        (byte)((int)(valueLongitudefloat * 1000000) >> CCxxx0_MCSM0);
+                    WPData[7 + 12*i] =
+                                        (byte)((int)(valueLongitudefloat * 1000000) >> 24);
 
                     // Only the first four characters are sent, and each char is truncated to one
                     // byte. The += relies on the array starting at zero.
@@ -98,7 +98,7 @@ namespace WindowsFormsApplication1
                         }
                        
 
-                        WPData[8+j + CCxxx0_FSCTRL0 * i] +=
+                        WPData[8+j + 12 * i] +=
                             (byte)((this.WPBindingSource[i] as Waypoint).Wp_Name.ToCharArray()[j]);
                     }
                 }
@@ -191,7 +191,7 @@ namespace WindowsFormsApplication1
 
 
                     // Each 12-byte waypoint is reset to a zero position. The name bytes at offsets
-                    // 8, 9, CCxxx0_CHANNR and CCxxx0_FSCTRL1 are set to 0x2D.
+                    // 8, 9, 10 and 11 are set to 0x2D.
                     byte[] WPData = new byte[1200];                 // 100 waypoints, 12 bytes each
 
                     // The array is already zero after allocation; this loop only makes the zeroed
@@ -201,20 +201,20 @@ namespace WindowsFormsApplication1
                         WPData[i] = 0;
                     }
 
-                    for (int i = 8; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 8; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x2D;
                     }
 
-                    for (int i = 9; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 9; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x2D;
                     }
-                    for (int i = CCxxx0_CHANNR; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 10; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x2D;
                     }
-                    for (int i = CCxxx0_FSCTRL1; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 11; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x2D;
                     }
@@ -382,16 +382,16 @@ namespace WindowsFormsApplication1
                         WPData[i] = 0;
                     }
 
-                    for (int i = 8; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 8; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x4E;       //N
                     }
 
-                    for (int i = 9; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 9; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x65;   //e
                     }
-                    for (int i = CCxxx0_CHANNR; i < 1200; i = i + CCxxx0_FSCTRL0)
+                    for (int i = 10; i < 1200; i = i + 12)
                     {
                         WPData[i] = 0x77; // w
                     }
@@ -439,9 +439,8 @@ namespace WindowsFormsApplication1
 
 
 
-                // The setup buffer has CCxxx0_MDMCFG1 bytes; the comment states 19. The layout
-                // here must match the byte offsets decoded in setuploadfromdevice.
-                byte[] setupdata = new byte[CCxxx0_MDMCFG1];                 // 19 setup bytes
+                // The layout here must match the byte offsets decoded in setuploadfromdevice.
+                byte[] setupdata = new byte[19];                 // 19 setup bytes
 
                 // Bytes 0-1 hold the route threshold little-endian, 50 * (index + 1). For example,
                 // index 5 gives 44 + 1 * 256 = 300, and any index above 8 gives 500.
@@ -550,7 +549,7 @@ namespace WindowsFormsApplication1
 
                 setupdata[8] = Convert.ToByte(comboBoxLoggerGPScondition.SelectedIndex);     //  GPS Heading mode  //Default 0
                 // Byte 8 packs the heading mode in the low bits and the Bluetooth mode in bits
-                // 6-7: 128 for index 1, BURST for index 2 and 192 for index 3. Masking to 2 bits
+                // 6-7: 128 for index 1, 64 for index 2 and 192 for index 3. Masking to 2 bits
                 // keeps the mode from spilling into those bits.
                 setupdata[8] = (byte)(setupdata[8] & 3);
 
@@ -560,17 +559,17 @@ namespace WindowsFormsApplication1
                 }
                 else if (comboBoxBluetooth.SelectedIndex == 2)
                 {
-                    setupdata[8] = (byte)(setupdata[8] | BURST);
+                    setupdata[8] = (byte)(setupdata[8] | 64);
                 }
                 else if (comboBoxBluetooth.SelectedIndex == 3)
                 {
                     setupdata[8] = (byte)(setupdata[8] | 192);
                 }
 
-                // The magnetic variation index is shifted by CCxxx0_TEST1 and stored as a 16-bit
+                // The magnetic variation index is shifted by 45 and stored as a 16-bit
                 // little-endian value. The read side subtracts the same amount.
-                setupdata[9] = (byte)((comboBoxMagVar.SelectedIndex + CCxxx0_TEST1) & 0xFF);
-                setupdata[10] = (byte)((comboBoxMagVar.SelectedIndex + CCxxx0_TEST1) / 256);
+                setupdata[9] = (byte)((comboBoxMagVar.SelectedIndex + 45) & 0xFF);
+                setupdata[10] = (byte)((comboBoxMagVar.SelectedIndex + 45) / 256);
 
                 // The deviation offset is index - 179, a signed range starting at -179, stored as
                 // 16-bit two's complement. For example, index 0 gives -179 = 0xFF4D, so the low
@@ -608,7 +607,7 @@ namespace WindowsFormsApplication1
                     NSCOMport_DiscardOutBuffer();
                    // The write address adds 0x80000 to the setup address. The read path uses the
                    // same setup address without it.
-                   Send_Write_Memory_Adress((0x80000 + EEPROM_ADD_Route_WP_Threshold), setupdata, CCxxx0_MDMCFG1);
+                   Send_Write_Memory_Adress((0x80000 + EEPROM_ADD_Route_WP_Threshold), setupdata, 19);
                 } while ((Check_Retry_Counter() == false) &&
                          (Wait_For_COM_PORT_RX_WRITE_MEMORY_ADRESS_FROM(500) == false));
 
@@ -639,7 +638,7 @@ namespace WindowsFormsApplication1
                 (NS_Device_Communication_State == LORVATRA_DEVICE_COMMUNICATION_STATE_MACHINE.CONNECTED))
             {
 
-                byte[] RXdata = new byte[CCxxx0_MDMCFG1];
+                byte[] RXdata = new byte[19];
 
                 Stop_Timer2();
                 NSCOMport_DiscardInBuffer();
@@ -649,7 +648,7 @@ namespace WindowsFormsApplication1
 
                 RXdata = Send_Read_Memory_Adress(
                     EEPROM_ADD_Route_WP_Threshold,
-                    CCxxx0_MDMCFG1,
+                    19,
                     200);
                 // A non-positive Rx_Retry after the read is treated as failure, and every combo
                 // box then keeps its current value.
@@ -658,18 +657,18 @@ namespace WindowsFormsApplication1
                     progressBarSetup.Value = 100;
                     int temp;
                     // The offset 2 * 4 + 1 is byte 9, matching where the save path writes the
-                    // magnetic variation. Out-of-range values fall back to index CCxxx0_TEST1.
+                    // magnetic variation. Out-of-range values fall back to index 45.
                     temp = _2U8toU16(RXdata, 2 * 4 + 1);
-                    if (temp < CCxxx0_TEST1 || temp > EEPROM_ADD_WAYPOINT_TIME_DISP_SPEED)
+                    if (temp < 45 || temp > 135)
                     {
-                        comboBoxMagVar.SelectedIndex = CCxxx0_TEST1;
+                        comboBoxMagVar.SelectedIndex = 45;
                     }
                     else
                     {
-                        comboBoxMagVar.SelectedIndex = (int)temp - CCxxx0_TEST1;
+                        comboBoxMagVar.SelectedIndex = temp - 45;
                     }
 
-                    temp = _2U8toU16(RXdata, CCxxx0_FSCTRL1);
+                    temp = _2U8toU16(RXdata, 11);
 
                     // The cast back to short restores the sign of the two's-complement value, so
                     // 0xFF4D reads as -179 and maps to index 0.
@@ -732,7 +731,7 @@ namespace WindowsFormsApplication1
 
 
 
-                    temp = _2U8toU16(RXdata, CCxxx0_FREQ2);
+                    temp = _2U8toU16(RXdata, 13);
                     if (temp < 0 || temp > 200)
                     {
                         comboBoxSLDOffset.SelectedIndex = 0;
@@ -744,7 +743,7 @@ namespace WindowsFormsApplication1
 
 
 
-                    temp = RXdata[CCxxx0_MDMCFG3];
+                    temp = RXdata[17];
                     if (temp < 0 || temp > 5)
                     {
                         comboBoxBarGraph.SelectedIndex = 3;
@@ -795,7 +794,7 @@ namespace WindowsFormsApplication1
 
 
 
-                    temp = RXdata[CCxxx0_FREQ0];
+                    temp = RXdata[15];
                     if (temp < 0 || temp > 4)
                     {
                         comboBoxTIMExit.SelectedIndex = 4;
@@ -908,10 +907,10 @@ namespace WindowsFormsApplication1
 
 
                     // Bytes 7 and 8 are read together. The low byte is the GPS timing, which must
-                    // be between 1 and CCxxx0_WOREVT1 and otherwise defaults to index 2. The high
+                    // be between 1 and 30 and otherwise defaults to index 2. The high
                     // byte is the packed mode byte written as setupdata[8].
                     temp = _2U8toU16(RXdata, 7);
-                    if ((temp & 0x7F) < 1 || ((temp & 0x7F) > CCxxx0_WOREVT1))
+                    if ((temp & 0x7F) < 1 || ((temp & 0x7F) > 30))
                     {
                         comboBoxLoggerGPS.SelectedIndex = 2;
                     }
@@ -942,13 +941,13 @@ namespace WindowsFormsApplication1
 
 
 
-                    // Bits 6-7 of byte 8 give the Bluetooth mode. This must match the 128, BURST
+                    // Bits 6-7 of byte 8 give the Bluetooth mode. This must match the 128, 64
                     // and 192 values used when saving.
                     if (((temp >> 8) & 0xC0) == 0xC0)
                     {
                         comboBoxBluetooth.SelectedIndex = 3;
                     }
-                    else if (((temp >> 8) & 0xC0) == BURST)
+                    else if (((temp >> 8) & 0xC0) == 64)
                     {
                         comboBoxBluetooth.SelectedIndex = 2;
                     }
@@ -1117,7 +1116,7 @@ namespace WindowsFormsApplication1
 
                         if (PAIRING_RF_TUNE == true)
                         {
-                            // The first reply steps the sweep back by CCxxx0_CHANNR, clamped to
+                            // The first reply steps the sweep back by 10, clamped to
                             // -127, so the lower edge of the reception window is measured rather
                             // than overshot.
                             buffer[RF_tune + 127] = (short)RSSI_Level;
@@ -1125,7 +1124,7 @@ namespace WindowsFormsApplication1
                             if (Device_detected == false)
                             {
                                 Serial_number = CC2500_NS_DEVICE_ADDRESS;
-                                RF_tune = (short)(RF_tune - CCxxx0_CHANNR);
+                                RF_tune = (short)(RF_tune - 10);
                                 if (RF_tune < -127)
                                 {
                                     RF_tune = -127;
@@ -1193,7 +1192,7 @@ namespace WindowsFormsApplication1
 
                         Stop_Timer2();
 
-                        Wait_ms(CCxxx0_CHANNR*10);
+                        Wait_ms(100);
 
                         Send_CC2500_Data(2, transmitBytes);
                         Wait_ms(150);
@@ -1240,7 +1239,7 @@ namespace WindowsFormsApplication1
                     };
 
                     Stop_Timer2();
-                    Wait_ms(CCxxx0_CHANNR * 10);
+                    Wait_ms(100);
                     Send_CC2500_Data(2, transmitBytes1);
                     Wait_ms(150);
                     Start_Timer2();
