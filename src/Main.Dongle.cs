@@ -156,7 +156,7 @@ namespace WindowsFormsApplication1
                             }
                             break;
                         #endregion
-                        case 0x9C: //156
+                        case GET_SOFT_DONGLE_BOOT_LOADER_VERSION:
                             #region 0x9C
                             buff = NSCOMport_ReadExisting();
                             Dongle_BL_version = "Version ";
@@ -272,22 +272,22 @@ namespace WindowsFormsApplication1
                                     COM_Port_Received_NS_Device_CRC_RQ = true;
                                     break;
                                 #endregion
-                                case 0xA5:
+                                case NS360RC_PAGE_ERASE_RQ:
                                     #region 0xA5
                                     COM_Port_Received_NS360RC_PAGE_ERASE_RQ = true;
                                     break;
                                 #endregion
-                                case 0xCD:
+                                case READ_MEMORY_ADRESS_FROM:
                                     #region 0xCD
                                     COM_Port_Received_READ_MEMORY_ADRESS_FROM = true;
                                     break;
                                 #endregion
-                                case 0xB7:
+                                case WRITE_MEMORY_ADRESS_FROM:
                                     #region 0xB7
                                     COM_Port_Received_WRITE_MEMORY_ADRESS_FROM = true;
                                     break;
                                 #endregion
-                                case 0x85:
+                                case NS_GET_ID:
                                     #region 0x85
                                     SEND_ID = true;
                                     NS_Device_Boot_Loader_ID = "";
@@ -327,7 +327,7 @@ namespace WindowsFormsApplication1
                                     }
                                     break;
                                 #endregion
-                                case 0xB2:
+                                case NS360RC_GET_SERIAL_NUMBER_RQ:
                                     #region 0xB2
                                     NS_Device_Serial_Number = "";
                                     // Twelve bytes from index 3 give a 24-character serial string,
@@ -466,7 +466,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)num_data;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;
+            buf[5] = SEND_NOW_TO_CC2500;
             buf[6] = 0;
             buf[7] = 6;
             buf[8] = 0x7F;
@@ -550,7 +550,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)num_data;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;
+            buf[5] = SEND_NOW_TO_CC2500;
             buf[6] = 0;
             buf[7] = 6;
             buf[8] = 0x7F;
@@ -577,7 +577,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)num_data;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;
+            buf[5] = SEND_NOW_TO_CC2500;
             buf[6] = 0;
             buf[7] = 6;
             buf[8] = 0x7F;
@@ -609,7 +609,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)num_data;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;
+            buf[5] = SEND_NOW_TO_CC2500;
             buf[6] = 0;
             buf[7] = 10;
             buf[8] = 0x7F;
@@ -696,7 +696,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)data_length;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;
+            buf[5] = SEND_NOW_TO_CC2500;
             buf[6] = 0;
             buf[7] = 11;
             buf[8] = 0x7F;
@@ -966,7 +966,7 @@ namespace WindowsFormsApplication1
             buf[2] = (byte)num_data;
             buf[3] = (byte)(pkt_type / 256);
             buf[4] = (byte)pkt_type;
-            buf[5] = 0xF2;	//switch to talk to Arduino then send to CC2500
+            buf[5] = SEND_NOW_TO_CC2500;	//switch to talk to Arduino then send to CC2500
             buf[6] = 0x00;
             buf[7] = 0x01;
             buf[8] = 0x35; //RX-> TX
