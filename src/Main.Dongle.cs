@@ -198,19 +198,14 @@ namespace WindowsFormsApplication1
                             this.pictureBoxdeviceID.Image = WindowsFormsApplication.Properties.Resources.NS360_Pro;
                             this.Set_Picture_Box("true");
                             // Weird manipulation to fuse segmented data together
-                            int res1 = NSCOMport.BytesToRead;
-                            int num_byte_received = 0;
-                            if (previous_num_data_COMport != 0)
-                            {
-                                // When continuing, writing resumes right after the first part's
-                                // count, so the two parts join end to end in RX_buffer.
-                                num_byte_received = 0;
-                            }
-                            int lim2 = (int)(res1 + previous_num_data_COMport + num_byte_received);
+                            int rx_bytes = NSCOMport.BytesToRead;
+                            // When continuing, writing resumes right after the first part's count,
+                            // so the two parts join end to end in RX_buffer.
+                            int rx_limit = rx_bytes + previous_num_data_COMport;
                             // Caps the write index at 4999 so a long burst cannot run past a
                             // 5000-byte receive area.
-                            if (lim2 >= 5000) lim2 = 4999;
-                            for (int i = previous_num_data_COMport + num_byte_received; i < lim2; i++)
+                            if (rx_limit >= 5000) rx_limit = 4999;
+                            for (int i = previous_num_data_COMport; i < rx_limit; i++)
                             {
                                 try
                                 {
@@ -226,13 +221,13 @@ namespace WindowsFormsApplication1
                                 // The first two bytes of a 0xE6 frame are a little-endian length.
                                 // For example, 0x10 0x00 gives 16.
                                 int num_data_message = ((int)RX_buffer[1] * 256 + RX_buffer[0]);
-                                previous_num_data_COMport = res1;
+                                previous_num_data_COMport = rx_bytes;
                                 previous_num_data_message = num_data_message;
                                 // A frame is whole when the declared length equals the bytes read
                                 // here plus the 0xE6 header byte already taken. Otherwise the
                                 // count, length and header are kept, and the next DataReceived
                                 // call appends the rest.
-                                if (num_data_message != (res1 + 1)) // Segmentation break
+                                if (num_data_message != (rx_bytes + 1)) // Segmentation break
                                 {
                                     previous_header_received = header;
                                     return;
@@ -247,7 +242,7 @@ namespace WindowsFormsApplication1
                                 // For a continuation, the first part, this part and the header byte
                                 // must add up to the declared length. Any other total
                                 // resynchronises by dropping everything buffered.
-                                if (previous_num_data_message != (previous_num_data_COMport + res1 + 1))
+                                if (previous_num_data_message != (previous_num_data_COMport + rx_bytes + 1))
                                 {
                                     previous_num_data_COMport = 0;
                                     previous_num_data_message = 0;
@@ -392,7 +387,7 @@ namespace WindowsFormsApplication1
                             // CRC passes. The RSSI byte sits two bytes before the end of the
                             // received data.
                             if (RX_buffer[2] != READ_MEMORY_ADRESS_FROM)
-                                Set_RSSI_Picture(res1 + previous_num_data_COMport + num_byte_received - 2);
+                                Set_RSSI_Picture(rx_bytes + previous_num_data_COMport - 2);
                             // Cleared after every handled frame so the next header byte is read
                             // fresh.
                             previous_num_data_COMport = 0;
@@ -791,8 +786,7 @@ namespace WindowsFormsApplication1
                 if (progressBarWP.Visible == true)
                 {
                     System.DateTime time_done = DateTime.Now;
-                    TimeSpan delta_time = new TimeSpan();
-                    delta_time = time_test - time_done;
+                    TimeSpan delta_time = time_test - time_done;
                     double value_progresBar_ms = delta_time.TotalMilliseconds;
                     value_progresBar_ms /= time;
                     value_progresBar_ms *= 100;
@@ -1051,9 +1045,9 @@ namespace WindowsFormsApplication1
         {
             for (byte i = 0; i < 8; i++)
             {
-                if (((((byte)(((ushort)(crcReg & 0x8000)) >> 8))) ^ (byte)(crcData & 0x80)) == 0x80)
+                if ((((crcReg & 0x8000) >> 8) ^ (crcData & 0x80)) == 0x80)
                 {
-                    crcReg = (ushort)((ushort)(crcReg << 1) ^ CRC16_POLY);
+                    crcReg = (ushort)((crcReg << 1) ^ CRC16_POLY);
                 }
                 else
                 {

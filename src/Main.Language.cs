@@ -20,7 +20,7 @@ namespace WindowsFormsApplication1
         /// </summary>
         private void Switch_to_Language(string language)
         {
-            float FLAOAT;
+            float meters;
 
             // timer3_active is cleared for the whole relabel and set again only at the very end.
             // If an exception escapes part way through, it stays false.
@@ -206,13 +206,13 @@ namespace WindowsFormsApplication1
                 // accumulated float error, the exact count of the second loop depends on that
                 // drift and not on a fixed step count. The English branch uses the same loops, so
                 // both languages keep the same count and the saved index carries over.
-                for (FLAOAT = 0; FLAOAT < 2.0; FLAOAT += 0.1f)
+                for (meters = 0; meters < 2.0; meters += 0.1f)
                 {
-                    comboBoxSLDOffset.Items.Add(Math.Round(FLAOAT, 1) + " mètre");
+                    comboBoxSLDOffset.Items.Add(Math.Round(meters, 1) + " mètre");
                 }
-                for (FLAOAT = 2.0f; FLAOAT <= 20.1; FLAOAT += 0.1f)
+                for (meters = 2.0f; meters <= 20.1; meters += 0.1f)
                 {
-                    comboBoxSLDOffset.Items.Add(Math.Round(FLAOAT, 1) + " mètres");
+                    comboBoxSLDOffset.Items.Add(Math.Round(meters, 1) + " mètres");
                 }
                 comboBoxSLDOffset.SelectedIndex = temp;
                 toolTip1.SetToolTip(this.labelSLD, "Correspond à la distance entre l’avant du bateau et le NS360.Pro");
@@ -505,13 +505,13 @@ namespace WindowsFormsApplication1
                 labelSLD.Text = "Start line distance offset";
                 // Both loops add " meters", including below 2.0. The counts match the French
                 // loops, so the restored index lines up.
-                for (FLAOAT = 0; FLAOAT < 2.0; FLAOAT += 0.1f)
+                for (meters = 0; meters < 2.0; meters += 0.1f)
                 {
-                    comboBoxSLDOffset.Items.Add(Math.Round(FLAOAT, 1) + " meters");
+                    comboBoxSLDOffset.Items.Add(Math.Round(meters, 1) + " meters");
                 }
-                for (FLAOAT = 2.0f; FLAOAT <= 20.1; FLAOAT += 0.1f)
+                for (meters = 2.0f; meters <= 20.1; meters += 0.1f)
                 {
-                    comboBoxSLDOffset.Items.Add(Math.Round(FLAOAT, 1) + " meters");
+                    comboBoxSLDOffset.Items.Add(Math.Round(meters, 1) + " meters");
                 }
                 comboBoxSLDOffset.SelectedIndex = temp;
                 toolTip1.SetToolTip(this.labelSLD, "Corresponds to the distance from the front of the boat to the NS360.Pro");

@@ -594,7 +594,7 @@ namespace WindowsFormsApplication1
             for (Int16 nb_wp = 1; nb_wp <= 100; nb_wp++)
             {
                 Lorvatra.Types.Waypoint insert_waypoint = new Lorvatra.Types.Waypoint();
-                insert_waypoint.Wp_number = (Int16)nb_wp;
+                insert_waypoint.Wp_number = nb_wp;
                 WPBindingSource.Add( insert_waypoint );           
             }
             
@@ -676,8 +676,6 @@ namespace WindowsFormsApplication1
 
         private void SauverFichier(string NomDuFichier)
         {
-            BindingSource tmpBS = new BindingSource();
-            tmpBS.DataSource = WPBindingSource.DataSource;
             
             // An existing file is overwritten. If the data source is not a Waypoints list, the
             // file is left empty.
@@ -713,7 +711,7 @@ namespace WindowsFormsApplication1
             old_timezone = old_timezone.Replace(".3", ".5");
             // Only the difference between the new and old zone is applied, because trip times
             // already carry the old offset.
-            float time_of_day_offset = Convert.ToSingle(param_user.timezone.Replace('h', '.').Replace(".3", ".5")) - Convert.ToSingle(old_timezone); ;
+            float time_of_day_offset = Convert.ToSingle(param_user.timezone.Replace('h', '.').Replace(".3", ".5")) - Convert.ToSingle(old_timezone);
 
             foreach (Navigation this_nav in Navigations)
             {

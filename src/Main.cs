@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 
 
-using Lorvatra;
 using Lorvatra.Types;
 
 using WindowsFormsApplication.Properties;
@@ -619,7 +618,7 @@ namespace WindowsFormsApplication1
                 progressBarSetup.Visible = false;
             }
 
-        }// private void button_setupsavetodevice_Click(object sender, EventArgs e)
+        }// private void setupsavetodevice(object sender, EventArgs e)
 
 
         /////////////////////////////
@@ -638,7 +637,7 @@ namespace WindowsFormsApplication1
                 (NS_Device_Communication_State == LORVATRA_DEVICE_COMMUNICATION_STATE_MACHINE.CONNECTED))
             {
 
-                byte[] RXdata = new byte[19];
+                byte[] RXdata;
 
                 Stop_Timer2();
                 NSCOMport_DiscardInBuffer();
@@ -656,9 +655,9 @@ namespace WindowsFormsApplication1
                 {
                     progressBarSetup.Value = 100;
                     int temp;
-                    // The offset 2 * 4 + 1 is byte 9, matching where the save path writes the
-                    // magnetic variation. Out-of-range values fall back to index 45.
-                    temp = _2U8toU16(RXdata, 2 * 4 + 1);
+                    // Byte 9 is where the save path writes the magnetic variation. Out-of-range
+                    // values fall back to index 45.
+                    temp = _2U8toU16(RXdata, 9);
                     if (temp < 45 || temp > 135)
                     {
                         comboBoxMagVar.SelectedIndex = 45;
@@ -679,7 +678,7 @@ namespace WindowsFormsApplication1
                     }
                     else
                     {
-                        comboBoxDevOffset.SelectedIndex = (int)temp + 179;
+                        comboBoxDevOffset.SelectedIndex = temp + 179;
                     }
 
 
@@ -738,7 +737,7 @@ namespace WindowsFormsApplication1
                     }
                     else
                     {
-                        comboBoxSLDOffset.SelectedIndex = (int)temp;
+                        comboBoxSLDOffset.SelectedIndex = temp;
                     }
 
 
@@ -871,22 +870,22 @@ namespace WindowsFormsApplication1
                     if (temp == 2)
                     {
                         {
-                            string[] comboBoxWPspeed_ = {};
+                            string[] objectCalib;
                             if (param_user.language == "Francais")
                             {
                                
-                                comboBoxWPspeed_=new string[] {"Calibrage d'origine LORVATRA", "Lancement du calibrage manuel à la prochaine mise en route", "Calibrage utilisateur manuel"};
+                                objectCalib=new string[] {"Calibrage d'origine LORVATRA", "Lancement du calibrage manuel à la prochaine mise en route", "Calibrage utilisateur manuel"};
                                 comboBoxCalib.Items.Clear();
-                                comboBoxCalib.Items.AddRange(comboBoxWPspeed_);
+                                comboBoxCalib.Items.AddRange(objectCalib);
                                  
 
                                
                             }
                             else
                             {
-                                comboBoxWPspeed_=new string[] {"Default LORVATRA calibration", "Launch user calibration at next power on", "User calibration"};
+                                objectCalib=new string[] {"Default LORVATRA calibration", "Launch user calibration at next power on", "User calibration"};
                                 comboBoxCalib.Items.Clear();
-                                comboBoxCalib.Items.AddRange(comboBoxWPspeed_);
+                                comboBoxCalib.Items.AddRange(objectCalib);
                             }
                             comboBoxCalib.Refresh();
                             comboBoxCalib.SelectedIndex = 2;
@@ -964,7 +963,7 @@ namespace WindowsFormsApplication1
                 progressBarSetup.Visible = false;
                 Start_Timer2();
             }
-        }// private void button_setuploadfromdevice_Click(object sender, EventArgs e)
+        }// private void setuploadfromdevice(object sender, EventArgs e)
 
 
 
@@ -983,7 +982,7 @@ namespace WindowsFormsApplication1
         private void Click_RF(object sender, EventArgs e)
         {
             short RF_tune;
-            byte Serial_number;
+            byte Device_address;
             // There is one RSSI slot per offset from -127 to 127, indexed as offset + 127 (0-254).
             // The value 32767 marks no reply.
             short[] buffer= new short[255];
@@ -993,19 +992,19 @@ namespace WindowsFormsApplication1
             if (Communication_State == USB_COMMUNICATION_STATE_MACHINE.CONNECTED)
             {
 
-                RF_Tune Form2 = new RF_Tune(param_user.language);
-                Form2.ShowDialog();
+                RF_Tune rf_tune_form = new RF_Tune(param_user.language);
+                rf_tune_form.ShowDialog();
 
                 // Cancel and Reset are checked by reading the DialogResult property of the buttons
                 // on the closed dialog.
-                if (Form2.button_RF_Cancel.DialogResult == DialogResult.Yes)
+                if (rf_tune_form.button_RF_Cancel.DialogResult == DialogResult.Yes)
                 {
 
                     return;
 
                 }
 
-                if (Form2.button_RF_Reset.DialogResult == DialogResult.Yes)
+                if (rf_tune_form.button_RF_Reset.DialogResult == DialogResult.Yes)
                 {
 
                     // Reset writes offset 0 to the dongle radio and persists 0, so later startups
@@ -1041,10 +1040,10 @@ namespace WindowsFormsApplication1
 
                 // This starting value only ensures that the first detection counts as a change of
                 // device address.
-                Serial_number = 59;
+                Device_address = 59;
 
 
-                if (Form2.button_RF_Start.DialogResult == DialogResult.Yes)
+                if (rf_tune_form.button_RF_Start.DialogResult == DialogResult.Yes)
                 {
 
 
@@ -1075,9 +1074,9 @@ namespace WindowsFormsApplication1
                             // A reply from a different device address resets the reference. At
                             // negative offsets the sweep steps back by 2 to re-measure near the
                             // change, but never below -127.
-                            if ( Serial_number!= CC2500_NS_DEVICE_ADDRESS)
+                            if ( Device_address!= CC2500_NS_DEVICE_ADDRESS)
                             {
-                                CC2500_NS_DEVICE_ADDRESS = Serial_number;
+                                CC2500_NS_DEVICE_ADDRESS = Device_address;
 
                                 if (RF_tune < 0)
                                 {
@@ -1123,7 +1122,7 @@ namespace WindowsFormsApplication1
 
                             if (Device_detected == false)
                             {
-                                Serial_number = CC2500_NS_DEVICE_ADDRESS;
+                                Device_address = CC2500_NS_DEVICE_ADDRESS;
                                 RF_tune = (short)(RF_tune - 10);
                                 if (RF_tune < -127)
                                 {
@@ -1261,7 +1260,7 @@ namespace WindowsFormsApplication1
                    
                 }
             }
-        }// button_RF_Trim_Click(object sender, EventArgs e)
+        }// private void Click_RF(object sender, EventArgs e)
 
 
 

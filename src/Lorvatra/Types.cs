@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
-namespace Lorvatra
-{
-}
-
 namespace Lorvatra.Types
 {
     /// <summary>
