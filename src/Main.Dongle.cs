@@ -220,7 +220,7 @@ namespace WindowsFormsApplication1
                             {
                                 // The first two bytes of a 0xE6 frame are a little-endian length.
                                 // For example, 0x10 0x00 gives 16.
-                                int num_data_message = ((int)RX_buffer[1] * 256 + RX_buffer[0]);
+                                int num_data_message = (RX_buffer[1] * 256 + RX_buffer[0]);
                                 previous_num_data_COMport = rx_bytes;
                                 previous_num_data_message = num_data_message;
                                 // A frame is whole when the declared length equals the bytes read
